@@ -51,9 +51,14 @@ namespace UnityEngine {
 			return Engine.objects.Where(o => o.tag == tag).ToArray();
 		}
 		
+		private static Dictionary<string, Type> types = new Dictionary<string, Type>();
+		
 		public Component AddComponent(string className){
-			Type type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
-				.First(t => t.Name == className && typeof(Component).IsAssignableFrom(t));
+			Type type;
+			if(!types.TryGetValue(className, out type)){
+				type = types[className] = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+					.First(t => t.Name == className && typeof(Component).IsAssignableFrom(t));
+			}
 			Component component = (Component)Activator.CreateInstance(type);
 			component.gameObject = this;
 			components.Add(component);
