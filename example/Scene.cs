@@ -4,9 +4,6 @@ using UnityEngine;
 // Does the engine's part of loading the game's scene: the objects that the scripts look up by name.
 public static class Scene {
 	
-	public static readonly string[] texts = {"score0", "score1", "score2", "score3", "score4", "score5",
-		"life1", "life2", "life3", "life4", "life5", "pressanykey", "gameover"};
-	
 	public static Main Load(){
 		Engine.Unload();
 		Material lcd = new Material();
@@ -32,6 +29,8 @@ public static class Scene {
 			}
 		}
 		
+		string[] texts = {"score0", "score1", "score2", "score3", "score4", "score5",
+			"life1", "life2", "life3", "life4", "life5", "pressanykey", "gameover"};
 		foreach(string text in texts){
 			Create(text, "AnimatedSprite", new Material());
 		}
