@@ -86,8 +86,7 @@ public class GameTests {
 		Frame(KeyCode.LeftArrow);
 		Assert.Equal("hero_base6 hero_arm6", Lit("hero_"));
 		Assert.Equal("bullet5_1", Lit("bullet"));
-		while(main.heroShooting > 0){ Frame(); }
-		Frame(KeyCode.Space);
+		Shoot();
 		Assert.Equal("hero_base6", Lit("hero_"));
 		Step();
 		Assert.Equal("bullet5_2", Lit("bullet"));
