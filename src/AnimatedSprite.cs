@@ -15,7 +15,7 @@ public class AnimatedSprite : MonoBehaviour {
 	void Update () {
 		Vector2 size = new Vector2 (1.0f / uvAnimationTileX, 1.0f / uvAnimationTileY);
 		int u = animFrame % uvAnimationTileX;
-		int v = (int)(animFrame / uvAnimationTileX);
+		int v = animFrame / uvAnimationTileX;
 		
 		Vector2 uvOffset = new Vector2 (u * size.x, 1.0f - size.y - v * size.y);
 		
