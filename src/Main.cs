@@ -157,7 +157,7 @@ public partial class Main : MonoBehaviour {
 				if(heroShooting < 0){heroShooting = 0;}
 			}
 			
-			for(int i=0; i<11; i++){
+			for(int i=0; i<numHeroSprites; i++){
 				Hero heroS = heroSprites[i].GetComponent("Hero") as Hero;
 				
 				if(i == heroPos){
