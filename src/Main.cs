@@ -539,14 +539,14 @@ public partial class Main : MonoBehaviour {
 		
 		for(int i=5; i>=0; i--){
 			//find the digit
-			int digit = (int)(Mathf.Pow(10, i));
-			int digitTilNow = tempScore / digit;
+			int placeValue = (int)(Mathf.Pow(10, i));
+			int digit = tempScore / placeValue;
 			
 			
 			AnimatedSprite digitSprite = GameObject.Find("score" + i).GetComponent("AnimatedSprite") as AnimatedSprite;
-			digitSprite.animFrame = digitTilNow;
+			digitSprite.animFrame = digit;
 			
-			tempScore -= digit * digitTilNow;
+			tempScore -= placeValue * digit;
 		}
 	}
 	
