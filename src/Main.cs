@@ -552,11 +552,11 @@ public partial class Main : MonoBehaviour {
 	
 	private void UpdateLife(){
 		for(int i=5; i>0; i--){
-			AnimatedSprite digitSprite = GameObject.Find("life" + i).GetComponent("AnimatedSprite") as AnimatedSprite;
+			AnimatedSprite lifeSprite = GameObject.Find("life" + i).GetComponent("AnimatedSprite") as AnimatedSprite;
 			if(heroLife >= i){
-				digitSprite.animFrame = 0;
+				lifeSprite.animFrame = 0;
 			}else{
-				digitSprite.animFrame = 1;
+				lifeSprite.animFrame = 1;
 			}
 		}
 	}
@@ -575,23 +575,23 @@ public partial class Main : MonoBehaviour {
 	
 	private void UpdateTexts(){
 		if(gameOver){
-			AnimatedSprite pressAnyKey = GameObject.Find("pressanykey").GetComponent("AnimatedSprite") as AnimatedSprite;
-			pressAnyKey.animFrame = 2;
+			AnimatedSprite textSprite = GameObject.Find("pressanykey").GetComponent("AnimatedSprite") as AnimatedSprite;
+			textSprite.animFrame = 2;
 			
 			if(firstGame){
-				pressAnyKey = GameObject.Find("gameover").GetComponent("AnimatedSprite") as AnimatedSprite;
-				pressAnyKey.animFrame = 1;
+				textSprite = GameObject.Find("gameover").GetComponent("AnimatedSprite") as AnimatedSprite;
+				textSprite.animFrame = 1;
 			}else{
-				pressAnyKey = GameObject.Find("gameover").GetComponent("AnimatedSprite") as AnimatedSprite;
-				pressAnyKey.animFrame = 0;
+				textSprite = GameObject.Find("gameover").GetComponent("AnimatedSprite") as AnimatedSprite;
+				textSprite.animFrame = 0;
 			}
 				
 		}else{
-			AnimatedSprite pressAnyKey = GameObject.Find("gameover").GetComponent("AnimatedSprite") as AnimatedSprite;
-			pressAnyKey.animFrame = 1;
+			AnimatedSprite textSprite = GameObject.Find("gameover").GetComponent("AnimatedSprite") as AnimatedSprite;
+			textSprite.animFrame = 1;
 			
-			pressAnyKey = GameObject.Find("pressanykey").GetComponent("AnimatedSprite") as AnimatedSprite;
-			pressAnyKey.animFrame = 3;
+			textSprite = GameObject.Find("pressanykey").GetComponent("AnimatedSprite") as AnimatedSprite;
+			textSprite.animFrame = 3;
 		}
 		
 	}
