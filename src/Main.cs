@@ -343,7 +343,7 @@ public partial class Main : MonoBehaviour {
 			heroLife--;
 		}
 		
-	}//end SkelAction
+	}//end SquelAction
 	
 	private void Shoot(){
 		int newIdBullet = -1;
